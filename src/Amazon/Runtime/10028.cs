@@ -1,0 +1,4 @@
+namespace Amazon.Runtime
+{
+	public delegate void RequestEventHandler(object sender, RequestEventArgs args);
+}

@@ -1,0 +1,4 @@
+namespace Amazon.Runtime
+{
+	public delegate void ResponseEventHandler(object sender, ResponseEventArgs args);
+}

@@ -1,0 +1,9 @@
+public enum SnapToLeftRight
+{
+	/// <summary>
+	/// None is the zero value and the default when unset.
+	/// </summary>
+	None,
+	Left,
+	Right
+}

@@ -1,0 +1,8 @@
+using Obderex;
+
+
+using UnityEngine;
+
+public class TestExternalConfig : MonoBehaviour
+{
+}

@@ -1,0 +1,7 @@
+namespace ThirdParty.BouncyCastle.Utilities.IO.Pem
+{
+	public interface PemObjectGenerator
+	{
+		PemObject Generate();
+	}
+}

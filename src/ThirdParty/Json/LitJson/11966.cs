@@ -1,0 +1,4 @@
+namespace ThirdParty.Json.LitJson
+{
+	public delegate void ExporterFunc<T>(T obj, JsonWriter writer);
+}

@@ -1,0 +1,4 @@
+namespace ThirdParty.Json.LitJson
+{
+	public delegate IJsonWrapper WrapperFactory();
+}

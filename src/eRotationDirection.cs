@@ -1,0 +1,8 @@
+public enum eRotationDirection
+{
+	/// <summary>
+	/// Clockwise is the zero value and the default.
+	/// </summary>
+	Clockwise,
+	CounterClockwise
+}
