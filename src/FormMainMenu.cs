@@ -6,7 +6,7 @@ using MiniJSON;
 using Obderex;
 using UnityEngine;
 using Malt;
-using Malt.MaltPlugins;
+using static Malt.MaltPlugins;
 using Obderex.NetUtils;
 
 

@@ -1,6 +1,6 @@
 using System;
 using Malt;
-using Malt.MaltPlugins;
+using static Malt.MaltPlugins;
 using Obderex;
 using UnityEngine;
 

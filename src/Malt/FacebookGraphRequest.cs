@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using MiniJSON;
 using Obderex.NetUtils;
-using Obderex.Assertions;
 
 namespace Malt {
 	public class FacebookGraphRequest : HttpRequest {

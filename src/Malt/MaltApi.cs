@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using Obderex;
 using Obderex.NetUtils;
-using Obderex.Assertions;
 
 namespace Malt {
 	public class MaltApi : MaltApiBase {

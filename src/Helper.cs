@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Small helpers shared by the forms.
+/// </summary>
+public class Helper
+{
+	/// <summary>
+	/// Puts the picture on the material so that it fills a square: the longer side is scaled down
+	/// to the shorter one and centred. A 200x100 picture gives scale (0.5, 1) and offset (0.25, 0).
+	/// </summary>
+	public static void SquareScaleMaterial(Material inMaterial, Texture2D inTexture)
+	{
+		inMaterial.mainTexture = inTexture;
+
+		Vector2 theScale = Vector2.one;
+		if (inTexture.width > inTexture.height)
+		{
+			theScale.x = (float)inTexture.height / inTexture.width;
+		}
+		else if (inTexture.height > inTexture.width)
+		{
+			theScale.y = (float)inTexture.width / inTexture.height;
+		}
+		inMaterial.mainTextureScale = theScale;
+		inMaterial.mainTextureOffset = new Vector2((1.0f - theScale.x) * 0.5f, (1.0f - theScale.y) * 0.5f);
+	}
+}

@@ -1,0 +1,5 @@
+namespace Malt {
+	public class SeatUpdateRequest : RequestObject {
+		public string data;
+	}
+}
