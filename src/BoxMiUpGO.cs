@@ -55,6 +55,7 @@ public class BoxMiUpGO : MonoBehaviour
 				MaltApi.Instance.SetCurrentAsActiveReceiver();
 				FormMainMenu.Show( true );
 			}, delegate( HttpError error ) {
+				Debug.LogWarning( "Token login: " + error );
 				FormPopupThinking.Hide();
 				FormAccType.Show( 0.0f );
 			} );

@@ -74,7 +74,12 @@ public class FormAccManagement : MonoBehaviour
 	{
 		if (mInstance)
 		{
-			mInstance.mKeyboard = null;
+			// A keyboard still open closes with the screen.
+			if (mInstance.mKeyboard != null)
+			{
+				mInstance.mKeyboard.active = false;
+				mInstance.mKeyboard = null;
+			}
 			mInstance.gameObject.SetActive(false);
 		}
 	}

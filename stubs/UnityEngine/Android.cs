@@ -36,14 +36,12 @@ namespace UnityEngine
 		public void CallStatic(string methodName, params object[] args) { Call(methodName, args); }
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Call<ReturnType>(methodName, args); }
 
-		public FieldType Get<FieldType>(string fieldName) { return GetStatic<FieldType>(fieldName); }
 		public FieldType GetStatic<FieldType>(string fieldName)
 		{
 			string field = m_Name + "." + fieldName;
 			Log(field);
 			return Default<FieldType>(field);
 		}
-		public void Set<FieldType>(string fieldName, FieldType val) { Log(m_Name + "." + fieldName + " = " + Arg(val)); }
 
 		static T Default<T>(string origin)
 		{

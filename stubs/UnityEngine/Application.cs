@@ -2,11 +2,10 @@
 // (printed to standard output), Screen, SystemInfo and Handheld (logged).
 using System;
 using System.IO;
+using System.Text;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { Android = 11 }
-
 	public static class Application
 	{
 		// UNITY_DATA_PATH, else the working directory.
@@ -33,44 +32,43 @@ namespace UnityEngine
 		}
 
 		public static string unityVersion { get { return "4.6.9f1"; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static void OpenURL(string url) { Debug.Print("[application] OpenURL(" + url + ")"); }
 	}
 
 	public static class Time
 	{
 		public static float deltaTime { get { return Engine.FrameTime; } }
-		public static float time { get { return (float)Engine.Now; } }
-		public static float realtimeSinceStartup { get { return (float)Engine.Now; } }
 	}
 
 	public static class Debug
 	{
 		internal static void Print(string line)
 		{
-			Console.Out.WriteLine(line.Replace("\r", "").Replace("\n", "\\n"));
+			Console.Out.WriteLine(line);
 			Console.Out.Flush();
 		}
 
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 
 		public static void Log(object message) { Print(Text(message)); }
-		public static void Log(object message, Object context) { Print(Text(message)); }
 		public static void LogWarning(object message) { Print("Warning: " + Text(message)); }
-		public static void LogWarning(object message, Object context) { Print("Warning: " + Text(message)); }
 		public static void LogError(object message) { Print("Error: " + Text(message)); }
-		public static void LogError(object message, Object context) { Print("Error: " + Text(message)); }
-		public static void LogException(Exception exception) { Print("Error: " + exception); }
+		// The exception and the game's part of its stack (not the engine's reflection frames).
+		internal static void LogException(Exception exception)
+		{
+			StringBuilder sb = new StringBuilder("Error: " + exception.GetType().Name + ": " + exception.Message);
+			foreach (string frame in (exception.StackTrace ?? "").Split('\n'))
+				if (frame.Trim().Length > 0 && !frame.Contains(" System.Reflection.") && !frame.Contains(" UnityEngine.Engine."))
+					sb.Append('\n').Append(frame.Trim());
+			Print(sb.ToString());
+		}
 	}
 
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+	public enum ScreenOrientation { Portrait = 1, LandscapeLeft = 3, AutoRotation = 5 }
 
 	public static class Screen
 	{
-		static int w = 640, h = 960;
-		public static int width { get { return w; } }
-		public static int height { get { return h; } }
-		public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; }
+		public static int width { get { return 640; } }
+		public static int height { get { return 960; } }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 		public static bool autorotateToPortrait { get; set; } = true;
 		public static bool autorotateToPortraitUpsideDown { get; set; } = true;
@@ -83,7 +81,7 @@ namespace UnityEngine
 		public static string deviceUniqueIdentifier { get { return "0123456789abcdef0123456789abcdef"; } }
 	}
 
-	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
+	public enum FullScreenMovieControlMode { CancelOnInput = 2 }
 
 	public static class Handheld
 	{

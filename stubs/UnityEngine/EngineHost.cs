@@ -51,7 +51,7 @@ namespace UnityEngine
 			const int steps = 5;
 			for (int i = 1; i <= steps; i++)
 			{
-				Vector3 p = Vector3.Lerp(a, b, i / (float)steps);
+				Vector3 p = a + (b - a) * (i / (float)steps);
 				SetPointer(p.x, p.y, true);
 				Frame();
 			}
@@ -66,23 +66,15 @@ namespace UnityEngine
 		// As on Android: losing the foreground sends focus then pause, coming back the reverse.
 		public static void Pause(bool paused)
 		{
-			if (paused)
-			{
-				Engine.Broadcast("OnApplicationFocus", false);
-				Engine.Broadcast("OnApplicationPause", true);
-			}
-			else
-			{
-				Engine.Broadcast("OnApplicationPause", false);
-				Engine.Broadcast("OnApplicationFocus", true);
-			}
+			Engine.Broadcast(paused ? "OnApplicationFocus" : "OnApplicationPause", !paused);
+			Engine.Broadcast(paused ? "OnApplicationPause" : "OnApplicationFocus", paused);
 		}
 
 		public static void UnitySendMessage(string objectName, string method, string arg)
 		{
 			GameObject go = GameObject.Find(objectName);
 			if (go is null) { Debug.LogError("SendMessage: object " + objectName + " not found!"); return; }
-			go.SendMessage(method, arg);
+			go.SendMessage(method, arg, SendMessageOptions.RequireReceiver);
 		}
 
 		public static List<string> ScreenTexts()
@@ -189,11 +181,27 @@ namespace UnityEngine
 			Behaviours.Add(mb);
 			pendingStart.Add(mb);
 			Call(mb, "Awake");
-			if (Object.Alive(mb) && mb.enabled && mb.m_GameObject.activeInHierarchy) Call(mb, "OnEnable");
+			if (Object.Alive(mb) && mb.enabled && mb.m_GameObject.activeInHierarchy) Enable(mb);
 		}
 
-		// The GameObject's own flag and its active children, for activation walks.
-		static List<GameObject> ActiveChain(GameObject go)
+		// OnEnable and OnDisable alternate: a script that was never enabled is not disabled.
+		internal static void Enable(MonoBehaviour mb)
+		{
+			if (mb.m_Live) return;
+			mb.m_Live = true;
+			Call(mb, "OnEnable");
+		}
+
+		internal static void Disable(MonoBehaviour mb)
+		{
+			if (!mb.m_Live) return;
+			mb.m_Live = false;
+			Call(mb, "OnDisable");
+		}
+
+		// The object and its descendants, parents first; with activeOnly, only the children
+		// whose own flag is set (the walk of an activation change).
+		internal static List<GameObject> Tree(GameObject go, bool activeOnly)
 		{
 			List<GameObject> list = new List<GameObject>();
 			Stack<Transform> stack = new Stack<Transform>();
@@ -203,7 +211,7 @@ namespace UnityEngine
 				Transform t = stack.Pop();
 				list.Add(t.m_GameObject);
 				for (int i = t.m_Children.Count - 1; i >= 0; i--)
-					if (t.m_Children[i].m_GameObject.m_ActiveSelf) stack.Push(t.m_Children[i]);
+					if (!activeOnly || t.m_Children[i].m_GameObject.m_ActiveSelf) stack.Push(t.m_Children[i]);
 			}
 			return list;
 		}
@@ -211,7 +219,7 @@ namespace UnityEngine
 		internal static void ActiveChanged(GameObject go, bool was)
 		{
 			if (go.m_Template || was == go.activeInHierarchy) return;
-			List<GameObject> nodes = ActiveChain(go);
+			List<GameObject> nodes = Tree(go, true);
 			if (!was)
 			{
 				foreach (GameObject g in nodes)
@@ -220,7 +228,7 @@ namespace UnityEngine
 						MonoBehaviour mb = c as MonoBehaviour;
 						if (mb is null || !Object.Alive(mb) || !g.activeInHierarchy) continue;
 						if (!mb.m_Awoken) AwakeAndEnable(mb);
-						else if (mb.enabled) Call(mb, "OnEnable");
+						else if (mb.enabled) Enable(mb);
 					}
 			}
 			else
@@ -230,7 +238,7 @@ namespace UnityEngine
 					{
 						MonoBehaviour mb = c as MonoBehaviour;
 						if (mb is null || !mb.m_Awoken) continue;
-						if (mb.enabled) Call(mb, "OnDisable");
+						Disable(mb);
 						foreach (Coroutine co in Coroutines) if (ReferenceEquals(co.m_Owner, mb)) co.m_Done = true;
 					}
 			}
@@ -260,11 +268,12 @@ namespace UnityEngine
 		{
 			MethodInfo[] ms = Methods(mb.GetType(), name);
 			if (ms.Length == 0) return false;
-			MethodInfo pick = null;
+			// Without a value, the method taking nothing is the one called, as in Unity.
+			MethodInfo pick = arg == null ? Array.Find(ms, m => m.GetParameters().Length == 0) : null;
 			foreach (MethodInfo m in ms)
 			{
 				ParameterInfo[] ps = m.GetParameters();
-				if (ps.Length == 1 && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))) { pick = m; break; }
+				if (pick == null && ps.Length == 1 && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))) { pick = m; break; }
 			}
 			if (pick == null) pick = Array.Find(ms, m => m.GetParameters().Length == 0);
 			if (pick == null) pick = ms[0];
@@ -278,7 +287,7 @@ namespace UnityEngine
 			{
 				object r = pick.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
 				IEnumerator routine = r as IEnumerator;
-				if (routine != null) StartCoroutine(mb, routine, name);
+				if (routine != null) StartCoroutine(mb, routine);
 			}
 			catch (Exception e) { Debug.LogException(e); }
 			return true;
@@ -316,7 +325,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) throw new NullReferenceException("routine is null");
 			if (owner.m_GameObject.m_Template || !owner.m_GameObject.activeInHierarchy)
@@ -324,7 +333,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { m_Routine = routine, m_Owner = owner, m_MethodName = name };
+			Coroutine co = new Coroutine { m_Routine = routine, m_Owner = owner };
 			Coroutines.Add(co);
 			Step(co);
 			return co;
@@ -388,27 +397,16 @@ namespace UnityEngine
 			GameObject go = obj as GameObject;
 			Component comp = obj as Component;
 			if (comp is Transform) { Debug.LogError("Destroying the transform component is not allowed."); return; }
-			List<GameObject> nodes = new List<GameObject>();
+			if (go is null && comp is null) { obj.m_Destroyed = true; return; }
+			List<GameObject> nodes = go is null ? new List<GameObject>() : Tree(go, false);
 			List<Component> comps = new List<Component>();
-			if (!(go is null))
-			{
-				Stack<Transform> stack = new Stack<Transform>();
-				stack.Push(go.m_Transform);
-				while (stack.Count > 0)
-				{
-					Transform t = stack.Pop();
-					nodes.Add(t.m_GameObject);
-					comps.AddRange(t.m_GameObject.m_Components);
-					for (int i = t.m_Children.Count - 1; i >= 0; i--) stack.Push(t.m_Children[i]);
-				}
-			}
-			else if (!(comp is null)) comps.Add(comp);
-			else { obj.m_Destroyed = true; return; }
+			foreach (GameObject g in nodes) comps.AddRange(g.m_Components);
+			if (!(comp is null)) comps.Add(comp);
 
 			foreach (Component c in comps)
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
-				if (!(mb is null) && mb.m_Awoken && mb.enabled && mb.m_GameObject.activeInHierarchy) Call(mb, "OnDisable");
+				if (!(mb is null)) Disable(mb);
 			}
 			foreach (Component c in comps)
 			{
@@ -481,24 +479,18 @@ namespace UnityEngine
 
 		// ---- finding ----
 
-		internal static T[] Collect<T>(GameObject go, bool children, bool includeInactive, bool firstOnly)
+		// The object's components, or with children those of the active objects of its tree.
+		internal static T[] Collect<T>(GameObject go, bool children, bool firstOnly)
 		{
 			List<T> list = new List<T>();
-			Stack<Transform> stack = new Stack<Transform>();
-			stack.Push(go.m_Transform);
-			while (stack.Count > 0)
-			{
-				Transform t = stack.Pop();
-				GameObject g = t.m_GameObject;
-				if (!children || includeInactive || g.activeInHierarchy)
+			foreach (GameObject g in children ? Tree(go, true) : new List<GameObject> { go })
+				if (!children || g.activeInHierarchy)
 					foreach (Component c in g.m_Components)
 						if (c is T && !c.m_Destroyed)
 						{
 							list.Add((T)(object)c);
 							if (firstOnly) return list.ToArray();
 						}
-				if (children) for (int i = t.m_Children.Count - 1; i >= 0; i--) stack.Push(t.m_Children[i]);
-			}
 			return list.ToArray();
 		}
 
@@ -528,7 +520,7 @@ namespace UnityEngine
 		}
 
 		// OnMouseDown to the collider under the pointer when the button goes down, OnMouseDrag to
-		// it while held, OnMouseUpAsButton and OnMouseUp on release (Unity's SendMouseEvents).
+		// it while held, OnMouseUp on release (as Unity's SendMouseEvents).
 		static void DispatchMouse()
 		{
 			GameObject hitGo = null;
@@ -550,11 +542,7 @@ namespace UnityEngine
 			}
 			else if (!Input.GetMouseButton(0))
 			{
-				if (Object.Alive(mouseDownTarget))
-				{
-					if (ReferenceEquals(hitGo, mouseDownTarget)) Send(mouseDownTarget, "OnMouseUpAsButton", null);
-					Send(mouseDownTarget, "OnMouseUp", null);
-				}
+				if (Object.Alive(mouseDownTarget)) Send(mouseDownTarget, "OnMouseUp", null);
 				mouseDownTarget = null;
 			}
 			else if (Object.Alive(mouseDownTarget)) Send(mouseDownTarget, "OnMouseDrag", null);

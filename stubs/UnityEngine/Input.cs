@@ -4,21 +4,16 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-
 	public enum KeyCode { None = 0, H = 104, S = 115 }
 
 	public struct Touch
 	{
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
-		public Vector2 deltaPosition { get; internal set; }
-		public TouchPhase phase { get; internal set; }
 	}
 
 	public static class Input
 	{
-		static Vector3 rawPos, pos, prevPos;
+		static Vector3 rawPos, pos;
 		static bool rawDown, down, prevDown;
 		static readonly List<KeyCode> queued = new List<KeyCode>();
 		static HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
@@ -29,7 +24,6 @@ namespace UnityEngine
 		// Called at the start of each frame: what the host set becomes this frame's input.
 		internal static void Latch()
 		{
-			prevPos = pos;
 			prevDown = down;
 			pos = rawPos;
 			down = rawDown;
@@ -41,7 +35,7 @@ namespace UnityEngine
 
 		internal static void ResetState()
 		{
-			rawPos = pos = prevPos = Vector3.zero;
+			rawPos = pos = Vector3.zero;
 			rawDown = down = prevDown = false;
 			queued.Clear();
 			keysDown = new HashSet<KeyCode>();
@@ -53,19 +47,15 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down && !prevDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !down && prevDown; }
 
-		// The touch is there while the pointer is down, and in the frame it is lifted (Ended).
+		// The touch is there while the pointer is down, and in the frame it is lifted.
 		public static int touchCount { get { return down || prevDown ? 1 : 0; } }
 		public static Touch GetTouch(int index)
 		{
 			if (index != 0 || touchCount == 0) throw new System.ArgumentException("Index out of bounds.");
-			TouchPhase phase = !down ? TouchPhase.Ended : !prevDown ? TouchPhase.Began : pos != prevPos ? TouchPhase.Moved : TouchPhase.Stationary;
-			Vector2 delta = phase == TouchPhase.Began ? Vector2.zero : (Vector2)(pos - prevPos);
-			return new Touch { fingerId = 0, position = pos, deltaPosition = delta, phase = phase };
+			return new Touch { position = pos };
 		}
-		public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) }; } }
 
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+		// A key the host pressed is down for one frame and up the next.
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 	}
 

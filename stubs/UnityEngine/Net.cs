@@ -12,7 +12,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public sealed class WWW : IDisposable
+	public sealed class WWW
 	{
 		static readonly HttpClient client = new HttpClient(new SocketsHttpHandler
 		{
@@ -21,98 +21,78 @@ namespace UnityEngine
 			AutomaticDecompression = System.Net.DecompressionMethods.All,
 		}) { Timeout = TimeSpan.FromSeconds(60) };
 
+		readonly string url;
+		byte[] bytes = new byte[0];
+
 		public WWW(string url) : this(url, null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-		public WWW(string url, byte[] postData, Hashtable headers)
+		WWW(string url, byte[] postData, Hashtable headers)
 		{
 			this.url = url;
 			responseHeaders = new Dictionary<string, string>();
-			bytes = new byte[0];
 			try { Perform(postData, headers); }
 			catch (Exception e) { error = e.Message; }
 		}
 
-		public string url { get; private set; }
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
+		internal bool isDone { get { return true; } }
 		public string error { get; private set; }
-		public byte[] bytes { get; private set; }
 		public Dictionary<string, string> responseHeaders { get; private set; }
 		public string text { get { return Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); } }
 		// Each read gives a new texture, as in Unity; data that is no image gives an 8x8 one.
 		public Texture2D texture { get { return Texture2D.FromBytes(bytes); } }
 		public Texture2D textureNonReadable { get { return texture; } }
 
-		public void Dispose() { }
-
+		// Redirects are not followed, so a request never leaves for a host it was not sent to.
 		void Perform(byte[] postData, Hashtable headers)
 		{
 			Uri uri;
 			if (!Uri.TryCreate(url, UriKind.Absolute, out uri)) { error = "<url> malformed"; return; }
-			if (uri.IsFile)
-			{
-				if (File.Exists(uri.LocalPath)) bytes = File.ReadAllBytes(uri.LocalPath);
-				else error = "Couldn't open file " + uri.LocalPath;
-				return;
-			}
 			string forward = Environment.GetEnvironmentVariable("UNITY_WWW_HOST");
-			bool post = postData != null;
-			for (int redirects = 0; ; redirects++)
+			Uri target = uri;
+			if (!string.IsNullOrEmpty(forward)) target = new Uri("http://" + forward + uri.PathAndQuery);
+			else if (!uri.IsLoopback) { error = "Cannot resolve destination host"; return; }
+
+			HttpRequestMessage req = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, target);
+			if (!ReferenceEquals(target, uri)) req.Headers.Host = uri.Authority;
+			if (postData != null)
 			{
-				Uri target = uri;
-				if (!string.IsNullOrEmpty(forward)) target = new Uri("http://" + forward + uri.PathAndQuery);
-				else if (!uri.IsLoopback) { error = "Cannot resolve destination host"; return; }
-
-				HttpRequestMessage req = new HttpRequestMessage(post ? HttpMethod.Post : HttpMethod.Get, target);
-				if (!ReferenceEquals(target, uri)) req.Headers.Host = uri.Authority;
-				if (post)
-				{
-					req.Content = new ByteArrayContent(postData);
-					req.Content.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
-				}
-				if (headers != null)
-					foreach (DictionaryEntry h in headers)
-					{
-						string k = h.Key.ToString(), v = h.Value == null ? "" : h.Value.ToString();
-						if (req.Content != null && k.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
-						{
-							req.Content.Headers.Remove(k);
-							req.Content.Headers.TryAddWithoutValidation(k, v);
-						}
-						else req.Headers.TryAddWithoutValidation(k, v);
-					}
-
-				HttpResponseMessage resp;
-				try { resp = client.Send(req); }
-				catch (HttpRequestException) { error = "Cannot connect to destination host"; return; }
-				catch (OperationCanceledException) { error = "Request timeout"; return; }
-
-				int code = (int)resp.StatusCode;
-				if (code >= 300 && code < 400 && resp.Headers.Location != null && redirects < 10)
-				{
-					uri = new Uri(uri, resp.Headers.Location);
-					if (code == 303 || (code != 307 && code != 308)) post = false;
-					continue;
-				}
-
-				using (MemoryStream ms = new MemoryStream())
-				{
-					resp.Content.ReadAsStream().CopyTo(ms);
-					bytes = ms.ToArray();
-				}
-				responseHeaders["STATUS"] = "HTTP/" + resp.Version.ToString(2) + " " + code + " " + resp.ReasonPhrase;
-				foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Headers)
-					responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-				foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Content.Headers)
-					responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-				error = code >= 200 && code < 300 ? null : code + " " + resp.ReasonPhrase;
-				return;
+				req.Content = new ByteArrayContent(postData);
+				req.Content.Headers.ContentType = new MediaTypeHeaderValue("application/x-www-form-urlencoded");
 			}
+			if (headers != null)
+				foreach (DictionaryEntry h in headers)
+				{
+					string k = h.Key.ToString(), v = h.Value == null ? "" : h.Value.ToString();
+					if (req.Content != null && k.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+					{
+						req.Content.Headers.Remove(k);
+						req.Content.Headers.TryAddWithoutValidation(k, v);
+					}
+					else req.Headers.TryAddWithoutValidation(k, v);
+				}
+
+			HttpResponseMessage resp;
+			try { resp = client.Send(req); }
+			catch (HttpRequestException) { error = "Cannot connect to destination host"; return; }
+			catch (OperationCanceledException) { error = "Request timeout"; return; }
+
+			using (MemoryStream ms = new MemoryStream())
+			{
+				resp.Content.ReadAsStream().CopyTo(ms);
+				bytes = ms.ToArray();
+			}
+			int code = (int)resp.StatusCode;
+			// Header names in capitals, and STATUS with the status line, as Unity gives them.
+			responseHeaders["STATUS"] = "HTTP/" + resp.Version.ToString(2) + " " + code + " " + resp.ReasonPhrase;
+			foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Headers)
+				responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+			foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Content.Headers)
+				responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+			error = code >= 200 && code < 300 ? null : code + " " + resp.ReasonPhrase;
 		}
 
 		// Unity's URL encoding: space as '+', reserved and non-ASCII bytes as lowercase %xx.
-		public static string EscapeURL(string s)
+		internal static string EscapeURL(string s)
 		{
 			if (s == null) return null;
 			const string forbidden = "@&;:<>=?\"'/\\!#%+$,{}|^[]`";

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum Space { World = 0, Self = 1 }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
@@ -24,7 +23,6 @@ namespace UnityEngine
 	{
 		internal IEnumerator m_Routine;
 		internal MonoBehaviour m_Owner;
-		internal string m_MethodName;
 		internal bool m_Done;
 		internal object m_Wait;
 		internal double m_ResumeTime;
@@ -43,8 +41,6 @@ namespace UnityEngine
 		public string name { get { return GetName(); } set { SetName(value); } }
 		internal virtual string GetName() { return m_Name; }
 		internal virtual void SetName(string value) { m_Name = value; }
-
-		public int GetInstanceID() { return m_InstanceID; }
 
 		internal virtual Object CloneAsset()
 		{
@@ -74,26 +70,12 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !Same(a, b); }
 		public static implicit operator bool(Object exists) { return Alive(exists); }
 
-		public static Object Instantiate(Object original)
-		{
-			return Engine.Clone(original, null, Quaternion.identity);
-		}
+		public static Object Instantiate(Object original) { return Engine.Clone(original, null, Quaternion.identity); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, position, rotation); }
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Engine.Clone(original, position, rotation);
-		}
-
-		public static void Destroy(Object obj, float t = 0f)
-		{
-			if (!Alive(obj)) return;
-			Engine.ScheduleDestroy(obj, t);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			Engine.DestroyNow(obj);
-		}
+		// At the end of the frame (or after t seconds).
+		public static void Destroy(Object obj, float t = 0f) { if (Alive(obj)) Engine.ScheduleDestroy(obj, t); }
+		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
 		// There is one scene and no scene loads, so every object already survives them.
 		public static void DontDestroyOnLoad(Object target) { }
@@ -116,7 +98,6 @@ namespace UnityEngine
 		internal bool m_ActiveSelf = true;
 		internal bool m_Template;
 		internal Transform m_Transform;
-		string m_Tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
@@ -131,7 +112,7 @@ namespace UnityEngine
 
 		public Transform transform { get { return m_Transform; } }
 		public GameObject gameObject { get { return this; } }
-		public string tag { get { return m_Tag; } set { m_Tag = value; } }
+		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 
 		public bool activeSelf { get { return m_ActiveSelf; } }
@@ -165,7 +146,7 @@ namespace UnityEngine
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
-			return Engine.Objects.FindAll(go => go.activeInHierarchy && go.m_Tag == tag).ToArray();
+			return Engine.Objects.FindAll(go => go.activeInHierarchy && go.tag == tag).ToArray();
 		}
 
 		public static GameObject FindGameObjectWithTag(string tag)
@@ -189,28 +170,22 @@ namespace UnityEngine
 				if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public T[] GetComponents<T>() { return Engine.Collect<T>(this, false, true, false); }
+		public T[] GetComponents<T>() { return Engine.Collect<T>(this, false, false); }
 		public T GetComponentInChildren<T>()
 		{
-			T[] all = Engine.Collect<T>(this, true, false, true);
+			T[] all = Engine.Collect<T>(this, true, true);
 			return all.Length > 0 ? all[0] : default(T);
 		}
-		public T[] GetComponentsInChildren<T>() { return Engine.Collect<T>(this, true, false, false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Engine.Collect<T>(this, true, includeInactive, false); }
+		public T[] GetComponentsInChildren<T>() { return Engine.Collect<T>(this, true, false); }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+		internal void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
 		{
 			bool any = false;
 			for (Transform t = m_Transform; !(t is null); t = t.m_Parent)
@@ -220,12 +195,7 @@ namespace UnityEngine
 		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 	}
 
 	public class Component : Object
@@ -234,32 +204,24 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject.m_Transform; } }
-		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 		internal override string GetName() { return m_GameObject.name; }
 		internal override void SetName(string value) { m_GameObject.name = value; }
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 
-		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-		public void SendMessageUpwards(string methodName) { m_GameObject.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, options); }
-		public void SendMessageUpwards(string methodName, object value) { m_GameObject.SendMessageUpwards(methodName, value); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, value, options); }
+		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, null, options); }
+		public void SendMessageUpwards(string methodName) { m_GameObject.SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, null, options); }
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		// A copy of this component for a clone of its GameObject; scripts override this in
@@ -286,15 +248,16 @@ namespace UnityEngine
 				if (m_Enabled == value) return;
 				m_Enabled = value;
 				MonoBehaviour mb = this as MonoBehaviour;
-				if (!(mb is null) && mb.m_Awoken && !m_GameObject.m_Template && m_GameObject.activeInHierarchy)
-					Engine.Call(mb, value ? "OnEnable" : "OnDisable");
+				if (mb is null) return;
+				if (!value) Engine.Disable(mb);
+				else if (mb.m_Awoken && !m_GameObject.m_Template && m_GameObject.activeInHierarchy) Engine.Enable(mb);
 			}
 		}
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool m_Awoken, m_Started;
+		internal bool m_Awoken, m_Started, m_Live;
 
 		internal override Component CloneFor(GameObject owner)
 		{
@@ -309,7 +272,6 @@ namespace UnityEngine
 		{
 			Engine.AddInvoke(this, methodName, time, repeatRate);
 		}
-		public void CancelInvoke() { Engine.Invokes.RemoveAll(i => i.owner == (object)this); }
 		public void CancelInvoke(string methodName)
 		{
 			Engine.Invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
@@ -319,7 +281,7 @@ namespace UnityEngine
 			return Engine.Invokes.Exists(i => i.owner == (object)this && i.method == methodName);
 		}
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in Engine.Coroutines) if (c.m_Owner == (object)this) c.m_Done = true;
@@ -350,38 +312,33 @@ namespace UnityEngine
 			set { m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 lossyScale
+		internal Vector3 lossyScale
 		{
 			get { return m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
 		}
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
+		internal Vector3 up { get { return rotation * Vector3.up; } }
+		internal Vector3 right { get { return rotation * Vector3.right; } }
 
+		// The world position, rotation and scale stay, as in Unity.
 		public Transform parent
 		{
 			get { return m_Parent; }
-			set { SetParent(value, true); }
-		}
-
-		public void SetParent(Transform parent) { SetParent(parent, true); }
-		public void SetParent(Transform parent, bool worldPositionStays)
-		{
-			if (ReferenceEquals(parent, m_Parent)) return;
-			Vector3 pos = position, scale = lossyScale;
-			Quaternion rot = rotation;
-			bool was = m_GameObject.activeInHierarchy;
-			if (!(m_Parent is null)) m_Parent.m_Children.Remove(this);
-			m_Parent = parent;
-			if (!(parent is null)) parent.m_Children.Add(this);
-			if (worldPositionStays)
+			set
 			{
+				if (ReferenceEquals(value, m_Parent)) return;
+				Vector3 pos = position, scale = lossyScale;
+				Quaternion rot = rotation;
+				bool was = m_GameObject.activeInHierarchy;
+				if (!(m_Parent is null)) m_Parent.m_Children.Remove(this);
+				m_Parent = value;
+				if (!(value is null)) value.m_Children.Add(this);
 				position = pos;
 				rotation = rot;
-				Vector3 ps = parent is null ? Vector3.one : parent.lossyScale;
+				Vector3 ps = value is null ? Vector3.one : value.lossyScale;
 				m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+				Engine.ActiveChanged(m_GameObject, was);
 			}
-			Engine.ActiveChanged(m_GameObject, was);
 		}
 
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
@@ -392,7 +349,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public Transform root { get { Transform t = this; while (!(t.m_Parent is null)) t = t.m_Parent; return t; } }
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
 		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
@@ -412,35 +368,16 @@ namespace UnityEngine
 		}
 		public Transform FindChild(string name) { return Find(name); }
 
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-		public void Rotate(Vector3 eulerAngles, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-
-		public Vector3 TransformPoint(Vector3 p)
+		internal Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 r = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
 			return m_Parent is null ? r : m_Parent.TransformPoint(r);
 		}
-		public Vector3 InverseTransformPoint(Vector3 p)
+		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (!(m_Parent is null)) p = m_Parent.InverseTransformPoint(p);
 			p = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
 			return new Vector3(Div(p.x, m_LocalScale.x), Div(p.y, m_LocalScale.y), Div(p.z, m_LocalScale.z));
-		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
-			Vector3 d = worldPosition - position;
-			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
 		}
 
 		internal override Component CloneFor(GameObject owner)

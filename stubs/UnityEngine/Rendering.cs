@@ -15,27 +15,23 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-		int m_RenderQueue = -1;
 
-		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source)
+		public Material(Shader shader) { }
+		internal Material(Material source)
 		{
-			shader = source.shader;
 			name = source.name;
 			colors = new Dictionary<string, Color>(source.colors);
 			mainTextureScale = source.mainTextureScale;
 			mainTextureOffset = source.mainTextureOffset;
-			textures = new Dictionary<string, Texture>(source.textures);
-			m_RenderQueue = source.m_RenderQueue;
+			mainTexture = source.mainTexture;
+			renderQueue = source.renderQueue;
 		}
 
-		public Shader shader { get; set; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Texture mainTexture { get; set; }
 		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 		public Vector2 mainTextureOffset { get; set; }
-		public int renderQueue { get { return m_RenderQueue < 0 ? 2000 : m_RenderQueue; } set { m_RenderQueue = value; } }
+		public int renderQueue { get; set; } = 2000;
 
 		public void SetColor(string propertyName, Color color) { colors[propertyName] = color; }
 		public Color GetColor(string propertyName)
@@ -43,12 +39,8 @@ namespace UnityEngine
 			Color c;
 			return colors.TryGetValue(propertyName, out c) ? c : propertyName == "_Color" ? Color.white : new Color(0, 0, 0, 0);
 		}
-		public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
-		public Texture GetTexture(string propertyName)
-		{
-			Texture t;
-			return textures.TryGetValue(propertyName, out t) ? t : null;
-		}
+		// The placeholder shaders have one texture, the main one.
+		public void SetTexture(string propertyName, Texture texture) { if (propertyName == "_MainTex") mainTexture = texture; }
 
 		internal override Object CloneAsset()
 		{
@@ -102,7 +94,6 @@ namespace UnityEngine
 		public Vector3[] normals { get; set; } = new Vector3[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public int[] triangles { get; set; } = new int[0];
-		public Bounds bounds { get; set; }
 
 		public void Clear()
 		{
@@ -112,20 +103,14 @@ namespace UnityEngine
 			triangles = new int[0];
 		}
 
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(); return; }
-			Bounds b = new Bounds(vertices[0], Vector3.zero);
-			foreach (Vector3 v in vertices) b.Encapsulate(v);
-			bounds = b;
-		}
-
+		// Nothing is drawn, so there are no bounds or buffers to prepare.
+		public void RecalculateBounds() { }
 		public void Optimize() { }
 	}
 
 	public sealed class MeshFilter : Component
 	{
-		public Mesh sharedMesh { get; set; }
+		Mesh sharedMesh;
 		// As in Unity, reading mesh when none is set gives a new empty one.
 		public Mesh mesh
 		{
@@ -141,27 +126,16 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 
-		public Material sharedMaterial
-		{
-			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-			set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; m_Instanced = false; }
-		}
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])m_Materials.Clone(); }
-			set { m_Materials = (Material[])value.Clone(); m_Instanced = false; }
-		}
-
-		// The first read gives the renderer a copy of its shared materials of its own.
+		// The first read gives the renderer copies of its (shared) materials of its own.
 		public Material material
 		{
 			get { Instance(); return m_Materials.Length > 0 ? m_Materials[0] : null; }
-			set { sharedMaterial = value; }
+			set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; m_Instanced = false; }
 		}
 		public Material[] materials
 		{
 			get { Instance(); return (Material[])m_Materials.Clone(); }
-			set { sharedMaterials = value; }
+			set { m_Materials = (Material[])value.Clone(); m_Instanced = false; }
 		}
 
 		void Instance()
@@ -194,10 +168,9 @@ namespace UnityEngine
 				s = new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z));
 				TextMesh tm = GetComponent<TextMesh>();
 				if (tm is null) return new Bounds(t.position, s);
+				// Unity's default anchor, upper left: the text runs right and down from the position.
 				Vector3 local = tm.LocalSize();
-				int anchor = (int)tm.anchor;
-				Vector3 offset = new Vector3(local.x * (0.5f - (anchor % 3) * 0.5f), local.y * ((anchor / 3) * 0.5f - 0.5f), 0f);
-				return new Bounds(t.position + Vector3.Scale(offset, s), Vector3.Scale(local, s));
+				return new Bounds(t.position + Vector3.Scale(new Vector3(local.x, -local.y, 0f) * 0.5f, s), Vector3.Scale(local, s));
 			}
 		}
 	}
@@ -227,13 +200,10 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
 	public sealed class TextMesh : Component
 	{
 		public string text { get; set; } = "";
 		public Color color { get; set; } = Color.white;
-		public TextAnchor anchor { get; set; }
 		public float characterSize { get; set; } = 1f;
 
 		// Each character is 0.1 wide and each line 0.15 high, times characterSize.
@@ -247,21 +217,15 @@ namespace UnityEngine
 		}
 	}
 
-	// Clips are not played; an animation counts as playing during the frame it was started in.
+	// Clips and particles are not played: they have nothing to show.
 	public sealed class Animation : Behaviour
 	{
-		int playFrame = -1;
-		public bool isPlaying { get { return playFrame == Engine.FrameCount; } }
-		public bool Play() { playFrame = Engine.FrameCount; return true; }
-		public bool Play(string animation) { return Play(); }
-		public void Stop() { playFrame = -1; }
+		public bool Play() { return true; }
 	}
 
 	public sealed class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
 	}
 
 	public sealed class Camera : Behaviour
@@ -277,22 +241,12 @@ namespace UnityEngine
 		{
 			get
 			{
-				List<Camera> cams = AllEnabled();
-				return cams.Find(c => c.tag == "MainCamera") ?? (cams.Count > 0 ? cams[0] : null);
+				List<Camera> cams = Engine.CamerasByDepth();
+				return cams.Find(c => c.m_GameObject.tag == "MainCamera") ?? (cams.Count > 0 ? cams[0] : null);
 			}
 		}
 
-		public static Camera[] allCameras { get { return AllEnabled().ToArray(); } }
-
-		static List<Camera> AllEnabled()
-		{
-			List<Camera> cams = new List<Camera>();
-			foreach (GameObject go in Engine.Objects)
-				if (go.activeInHierarchy)
-					foreach (Component c in go.m_Components)
-						if (c is Camera && ((Camera)c).enabled) cams.Add((Camera)c);
-			return cams;
-		}
+		public static Camera[] allCameras { get { return Engine.CamerasByDepth().ToArray(); } }
 
 		float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
 
@@ -306,7 +260,7 @@ namespace UnityEngine
 			return new Ray(p, t.forward);
 		}
 
-		public Vector3 WorldToScreenPoint(Vector3 position)
+		internal Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			Transform t = transform;
 			Vector3 d = position - t.position;
@@ -353,12 +307,14 @@ namespace UnityEngine
 
 		public static bool Button(Rect position, string text)
 		{
-			pass.Add("[button] " + text);
+			Keep("[button] ", text);
 			if (used || !clickDown.HasValue || !position.Contains(clickDown.Value) || !position.Contains(clickUp.Value)) return false;
 			used = true;
 			return true;
 		}
 
-		public static void Label(Rect position, string text) { pass.Add("[label] " + text); }
+		public static void Label(Rect position, string text) { Keep("[label] ", text); }
+
+		static void Keep(string kind, string text) { if (!string.IsNullOrEmpty(text)) pass.Add(kind + text); }
 	}
 }

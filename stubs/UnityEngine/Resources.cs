@@ -13,7 +13,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get; internal set; }
 	}
 
 	public static class Resources
@@ -23,7 +22,7 @@ namespace UnityEngine
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
-		public static Object Load(string path, Type systemTypeInstance)
+		internal static Object Load(string path, Type systemTypeInstance)
 		{
 			string basePath = Path.Combine(Application.dataPath, "Resources", path);
 			foreach (string ext in extensions)
@@ -61,8 +60,7 @@ namespace UnityEngine
 								Serialization.SetMember(m, p.Name, p.Value, null);
 					return m;
 				case ".txt":
-					byte[] bytes = File.ReadAllBytes(file);
-					return cache[file] = new TextAsset { bytes = bytes, text = File.ReadAllText(file) };
+					return cache[file] = new TextAsset { text = File.ReadAllText(file) };
 				default:
 					return cache[file] = Texture2D.FromBytes(File.ReadAllBytes(file));
 			}
@@ -109,7 +107,7 @@ namespace UnityEngine
 					Type type = FindType(p.Name);
 					if (type == null) { Debug.LogWarning("The referenced script (" + p.Name + ") on this Behaviour is missing!"); continue; }
 					Component c = type == typeof(Transform) ? t : go.GetComponent(type) is Component existing && existing.GetType() == type ? existing : go.AddComponent(type);
-					fields.Add(new KeyValuePair<Component, JsonElement>(c, p.Value.Clone()));
+					if (!(c is null)) fields.Add(new KeyValuePair<Component, JsonElement>(c, p.Value.Clone()));
 				}
 			if (e.TryGetProperty("children", out v))
 				foreach (JsonElement child in v.EnumerateArray()) Build(child, t, fields);
@@ -285,7 +283,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
 		}
 
@@ -306,17 +303,15 @@ namespace UnityEngine
 
 		internal static void Reload() { store = null; }
 
-		static void Remove(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
+		static void Remove(string key) { S.ints.Remove(key); S.strings.Remove(key); }
 
+		// Every change is written at once.
 		public static void SetInt(string key, int value) { Remove(key); S.ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { Remove(key); S.floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { Remove(key); S.strings[key] = value; Save(); }
 		public static int GetInt(string key, int defaultValue = 0) { int v; return S.ints.TryGetValue(key, out v) ? v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { float v; return S.floats.TryGetValue(key, out v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { string v; return S.strings.TryGetValue(key, out v) ? v : defaultValue; }
-		public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
+		public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.strings.ContainsKey(key); }
 		public static void DeleteKey(string key) { Remove(key); Save(); }
-		public static void DeleteAll() { store = new Store(); Save(); }
 		public static void Save() { System.IO.File.WriteAllText(File, JsonSerializer.Serialize(S)); }
 	}
 }

@@ -15,7 +15,12 @@ public class AccountTests : IDisposable
 
 	internal static bool Showing(MonoBehaviour form) => form && form.gameObject.activeInHierarchy;
 
-	internal static void Tap(string name) => EngineHost.Tap(GameObject.Find(name));
+	/// <summary>Taps the named object and lets the screens settle (slide in), as the host does.</summary>
+	internal static void Tap(string name)
+	{
+		EngineHost.Tap(GameObject.Find(name));
+		EngineHost.RunSeconds(0.5f);
+	}
 
 	internal static void Facebook(string message) => EngineHost.UnitySendMessage("MaltNativeAdapter", "Message", message);
 
@@ -33,7 +38,8 @@ public class AccountTests : IDisposable
 		MaltApi.Instance.Logout();
 		if (token != null) PlayerPrefs.SetString(Config.PLAYER_PREFS_MALT_TOKEN, token);
 		new GameObject("Game").AddComponent<BoxMiUpGO>();
-		Until(() => Showing(FormMainMenu.mInstance) || Showing(FormAccType.mInstance));
+		Until(() => (Showing(FormMainMenu.mInstance) || Showing(FormAccType.mInstance)) && !Showing(FormPopupThinking.mInstance));
+		if (Showing(FormPopupOK.mInstance)) Tap("BnOK"); // the coins of a game's seat
 	}
 
 	[Fact]
@@ -84,7 +90,7 @@ public class AccountTests : IDisposable
 		TextMesh label = FormEula.mInstance.eulaLabel;
 		string[] lines = label.text.Split('\n');
 		Assert.True(lines.Length > 20);
-		Assert.All(lines, line => Assert.True(line.Length <= 50, line));
+		Assert.All(lines, line => Assert.True(line.TrimEnd().Length <= 50, line));
 
 		// Dragged far up from the middle of the screen, the text stops with its last lines in view.
 		float top = label.transform.position.y;

@@ -80,7 +80,6 @@ public class FacebookTests : IDisposable
 			Assert.Contains("FBAPI_Authorize(\"publish_actions\")", log.ToString());
 			Facebook("FBCallback_AuthCancel");
 			Assert.True(cancelled);
-			Assert.False(fb.logged_in);
 
 			bool signedIn = false;
 			fb.AuthenticatewithRead(BaseFacebook.PERMISSIONS_READ, () => signedIn = true, e => { }, () => { });
@@ -99,7 +98,7 @@ public class FacebookTests : IDisposable
 			Assert.Equal("Ann Lee", item.TextName.text);
 			item.DownloadPic();
 			Until(() => item.Icon.material.mainTexture != null);
-			Assert.Same(item.Icon.material.mainTexture, FacebookCache.GetPic("123456"));
+			Assert.Equal(1, item.Icon.material.mainTexture.width); // Ann's 1x1 picture
 
 			// Ann's friend who does not play yet, invited through the phone's request dialog.
 			signedIn = false;

@@ -30,6 +30,7 @@ public class MatchTests : IDisposable
 		Tap("BnOffline");
 		Tap("BnPlus");
 		Tap("ShapeCube");
+		EngineHost.RunSeconds(0.5f);
 	}
 
 	/// <summary>
@@ -108,9 +109,8 @@ public class MatchTests : IDisposable
 	public void AfterTheAiTurn_TheMatchIsSavedListedAndResumed()
 	{
 		NewMatch();
-		Box[] boxes = FormGameHud.TheShape.Boxes;
-		string multipliers = string.Join(",", boxes.Select(b => b.name + b.pointsMultiplier));
 		Box box = ThreeSidedFrontBox(1, backLine: true);
+		string multipliers = string.Join(",", FormGameHud.TheShape.Boxes.Select(b => b.name + b.pointsMultiplier));
 		EngineHost.Drag(GameObject.Find("P2"), GameObject.Find("P0"));
 		EngineHost.Drag(GameObject.Find("P1"), GameObject.Find("P0"));
 		EngineHost.RunSeconds(0.5f);
