@@ -11,10 +11,11 @@ using Xunit;
 public sealed class StandIn : IDisposable
 {
 	public readonly StandInServer Server;
+	readonly string saves;
 
 	public StandIn()
 	{
-		string saves = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		saves = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(saves);
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", saves);
 		Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../src")));
@@ -29,6 +30,7 @@ public sealed class StandIn : IDisposable
 	{
 		Server.Dispose();
 		EngineHost.Reset();
+		Directory.Delete(saves, true);
 	}
 
 	/// <summary>Runs frames until done() holds, failing after 10 seconds.</summary>
