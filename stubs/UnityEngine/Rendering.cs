@@ -271,10 +271,10 @@ namespace UnityEngine
 
 	public sealed class AudioClip : Object { }
 
-	// Nothing is heard; playing a clip does nothing.
+	// Nothing is heard; a clip played is logged as [audio] name.
 	public sealed class AudioSource : Behaviour
 	{
-		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip) { Debug.Log("[audio] " + (clip ? clip.name : "null")); }
 	}
 
 	public static class Gizmos

@@ -75,14 +75,30 @@ public class MatchTests : IDisposable
 		NewMatch();
 		Box box = ThreeSidedFrontBox(3);
 
-		EngineHost.Drag(GameObject.Find("P2"), GameObject.Find("P0"));
+		string log = Play.Logged(() => EngineHost.Drag(GameObject.Find("P2"), GameObject.Find("P0")));
 		EngineHost.RunSeconds(0.5f);
+		Assert.Contains("[audio] Sounds/box_three", log);
 
 		Assert.True(box.BoxComplete);
 		Assert.Equal(3 * Game.pointsPerBox, Game.TheManager.Player1.nScore);
 		Assert.Contains("Me 300", Texts());
 		Assert.Contains("Lines 8", Texts());
 		Assert.True(BoxMiUp.Instance.CurrentTurn().MovesAvailable);
+	}
+
+	[Fact]
+	public void PegSounds_PlayUnlessTheSoundIsTurnedOff()
+	{
+		NewMatch();
+		string log = Play.Logged(() => EngineHost.Drag(GameObject.Find("P0"), GameObject.Find("P1")));
+		Assert.Contains("[audio] Sounds/move_press", log);
+		Assert.Contains("[audio] Sounds/move_release", log);
+
+		Tap("BnUndo");
+		PlayerPrefs.SetInt(Config.PLAYER_PREFS_SOUND, 0);
+		log = Play.Logged(() => EngineHost.Drag(GameObject.Find("P0"), GameObject.Find("P1")));
+		Assert.DoesNotContain("[audio]", log);
+		Assert.True(Peg("P0").GetConnectionStatus(Peg("P1")));
 	}
 
 	[Fact]
