@@ -119,12 +119,7 @@ public class FormAccManagement : MonoBehaviour
 
 	private void DoShow(float inOffsetX)
 	{
-		if (inOffsetX != 0.0f)
-		{
-			Vector3 theStartPos = Anim.transform.position;
-			theStartPos.x = inOffsetX;
-			iTween.MoveFrom(Anim, iTween.Hash("position", theStartPos, "time", 0.5f));
-		}
+		Helper.SlideIn(Anim, inOffsetX);
 
 		User theMe = MaltApi.Instance.me;
 		mUsername = theMe != null && theMe.username != null ? theMe.username : string.Empty;

@@ -23,12 +23,7 @@ public class FormAccType : MonoBehaviour
 		if (mInstance)
 		{
 			mInstance.gameObject.SetActive(true);
-			if (inOffsetX != 0.0f)
-			{
-				Vector3 theStartPos = mInstance.Anim.transform.position;
-				theStartPos.x = inOffsetX;
-				iTween.MoveFrom(mInstance.Anim, iTween.Hash("position", theStartPos, "time", 0.5f));
-			}
+			Helper.SlideIn(mInstance.Anim, inOffsetX);
 		}
 	}
 

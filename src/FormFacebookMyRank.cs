@@ -60,12 +60,7 @@ public class FormFacebookMyRank : MonoBehaviour
 			mItems.Add(theRank);
 		}
 
-		if (inOffsetX != 0.0f)
-		{
-			Vector3 theStartPos = Anim.transform.position;
-			theStartPos.x = inOffsetX;
-			iTween.MoveFrom(Anim, iTween.Hash("position", theStartPos, "time", 0.5f));
-		}
+		Helper.SlideIn(Anim, inOffsetX);
 	}
 
 	// GUI Callbacks ========================================================

@@ -87,12 +87,7 @@ public class FormGameHud : MonoBehaviour
 
 	private void DoShow(bool inNewGame, float inOffsetX)
 	{
-		if (inOffsetX != 0.0f)
-		{
-			Vector3 theStartPos = Anim.transform.position;
-			theStartPos.x = inOffsetX;
-			iTween.MoveFrom(Anim, iTween.Hash("position", theStartPos, "time", 0.5f));
-		}
+		Helper.SlideIn(Anim, inOffsetX);
 
 		BoxData theData = null;
 		if (inNewGame)

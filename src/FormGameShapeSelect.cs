@@ -48,12 +48,7 @@ public class FormGameShapeSelect : MonoBehaviour
 
 	private void DoShow(float inOffsetX)
 	{
-		if (inOffsetX != 0.0f)
-		{
-			Vector3 theStartPos = Anim.transform.position;
-			theStartPos.x = inOffsetX;
-			iTween.MoveFrom(Anim, iTween.Hash("position", theStartPos, "time", 0.5f));
-		}
+		Helper.SlideIn(Anim, inOffsetX);
 
 		foreach (ItemShape theItem in ListPivot.GetComponentsInChildren<ItemShape>())
 		{

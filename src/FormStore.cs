@@ -44,12 +44,7 @@ public class FormStore : MonoBehaviour
 
 	private void DoShow(float inOffsetX)
 	{
-		if (inOffsetX != 0.0f)
-		{
-			Vector3 theStartPos = Anim.transform.position;
-			theStartPos.x = inOffsetX;
-			iTween.MoveFrom(Anim, iTween.Hash("position", theStartPos, "time", 0.5f));
-		}
+		Helper.SlideIn(Anim, inOffsetX);
 
 		// The list is built anew each time, from the config as last loaded.
 		foreach (Transform theOldItem in ListPivot)

@@ -52,12 +52,7 @@ public class FormSwipeTutorial : MonoBehaviour
 
 	private void DoShow(float inOffsetX)
 	{
-		if (inOffsetX != 0.0f)
-		{
-			Vector3 theStartPos = Anim.transform.position;
-			theStartPos.x = inOffsetX;
-			iTween.MoveFrom(Anim, iTween.Hash("position", theStartPos, "time", 0.5f));
-		}
+		Helper.SlideIn(Anim, inOffsetX);
 
 		// The cards are made on the first show, once the scene's TextHandler can measure their text.
 		if (mCards == null)

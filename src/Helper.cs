@@ -25,4 +25,17 @@ public class Helper
 		inMaterial.mainTextureScale = theScale;
 		inMaterial.mainTextureOffset = new Vector2((1.0f - theScale.x) * 0.5f, (1.0f - theScale.y) * 0.5f);
 	}
+
+	/// <summary>
+	/// Slides a form's Anim in from inOffsetX to where it stands; an offset of zero shows it in place.
+	/// </summary>
+	public static void SlideIn(GameObject inAnim, float inOffsetX)
+	{
+		if (inOffsetX != 0.0f)
+		{
+			Vector3 theStartPos = inAnim.transform.position;
+			theStartPos.x = inOffsetX;
+			iTween.MoveFrom(inAnim, iTween.Hash("position", theStartPos, "time", 0.5f));
+		}
+	}
 }
