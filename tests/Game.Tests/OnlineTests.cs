@@ -115,6 +115,13 @@ public class OnlineTests : IDisposable
 		Tap(Items().First(i => i.SaveFile == save).BnDeleteMobile);
 		Assert.False(File.Exists(save));
 
+		// A long press on a completed game only offers its delete button, and opens nothing.
+		Vector3 held = EngineHost.ScreenPointOf(Item("3").TextStarted.gameObject);
+		EngineHost.SetPointer(held.x, held.y, true);
+		EngineHost.RunSeconds(1.2f);
+		EngineHost.SetPointer(held.x, held.y, false);
+		EngineHost.RunSeconds(0.5f);
+		Assert.True(FormMainMenu.GetVisible());
 		Tap(Item("3").BnDeleteMobile);
 		Assert.False(FormMainMenu.mInstance.CompletedRoot.activeSelf);
 		EngineHost.Reset();
