@@ -99,11 +99,11 @@ namespace Malt
 		/// <param name="onError">Error callback</param>
 		public void LoadUser(string access_token, System.Action onSuccess, System.Action<string> onError )
 		{
-			// The graph is replaced before the request, but the user and token are stored only on
-			// success. On error, the previous _me and access_token remain while graph already uses
-			// the new token.
-			this._graph = new FacebookGraph(access_token);
-			this._graph.GetMe(user => {
+			// The graph, user and token are stored only on success. On error, the previous graph,
+			// _me and access_token remain.
+			FacebookGraph graph = new FacebookGraph(access_token);
+			graph.GetMe(user => {
+				this._graph = graph;
 				_me = user;
 				// The token is stored only after GetMe returns, so access_token is set only for a
 				// token that loaded a user.

@@ -53,9 +53,12 @@ namespace Malt
 		{
 			if(Listeners.ContainsKey(type))
 			{
-				// Removing the last listener leaves the key mapped to null rather than deleting
-				// it.
+				// Removing the last listener deletes the key, so no null entry is dispatched.
 				Listeners[type] -= listener;
+				if(Listeners[type] == null)
+				{
+					Listeners.Remove(type);
+				}
 			}
 		}
 		/// <summary>

@@ -33,8 +33,8 @@ namespace Malt {
 			// Only short bodies are checked for a JSON error object; longer ones count as success.
 			if ( www.text.Length < 1000 ) {
 				try {
-					Dictionary<string, object> data = (Dictionary<string, object>) Json.Deserialize( www.text );
-					if ( data.ContainsKey( ERROR_KEY ) ) {
+					Dictionary<string, object> data = Json.Deserialize( www.text ) as Dictionary<string, object>;
+					if ( data != null && data.ContainsKey( ERROR_KEY ) ) {
 						Dictionary<string, object> errorObj = data[ ERROR_KEY ] as Dictionary<string, object>;
 
 						HttpError ex = new HttpError( null, null, 0 );

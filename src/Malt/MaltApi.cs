@@ -122,6 +122,7 @@ namespace Malt {
 			this._user_token = local_token;
 
 			this.Get<User>( "users", "me", delegate( User user ) {
+				this._authenticated = true;
 				this._me = user;
 				onSuccess();
 
@@ -177,6 +178,8 @@ namespace Malt {
 		/// the user has none yet.
 		/// </summary>
 		public void UpdateAccountInfo( string username, string email, string password, Action onSuccess = null, Action<string> onError = null ) {
+			if ( onSuccess == null ) { onSuccess = delegate() {}; }
+			if ( onError == null ) { onError = delegate(string error) {}; }
 			if ( Empty(username) ) { onError( "You must provide a username." ); return; }
 			if ( Empty(email) && !Empty(password) ) { onError( "You must provide a valid email address along with a password." ); return; }
 			if ( !Empty(email) && Empty(password) && (me.email == null) ) { onError( "You must include a password with your email address." ); return; }

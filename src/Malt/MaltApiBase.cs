@@ -97,7 +97,7 @@ namespace Malt {
 					UpdateServerTime( response[ SERVER_TIME_KEY ] );
 				}
 
-				onSuccess ( response );
+				if ( onSuccess != null ) { onSuccess ( response ); }
 			}, delegate(HttpError error) {
 				if ( log_response ) {
 					StringBuilder log = new StringBuilder();
@@ -108,7 +108,7 @@ namespace Malt {
 					Debug.Log( log.ToString() );
 				}
 
-				onError( error );
+				if ( onError != null ) { onError( error ); }
 			} );
 		}
 

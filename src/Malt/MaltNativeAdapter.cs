@@ -62,6 +62,10 @@ namespace Malt
 			if( Listeners.ContainsKey(type) )
 			{
 				Listeners[type] -= listener;
+				if( Listeners[type] == null )
+				{
+					Listeners.Remove(type);
+				}
 			}
 		}
 		/// <summary>

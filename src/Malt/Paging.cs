@@ -38,7 +38,7 @@ namespace Malt
 				// A zero total takes precedence. Otherwise a partial page reports a range, and a
 				// complete set reports the count, singular for one.
 				if ( total == 0 ) { return "No result found"; }
-				if ( omitted_results ) { return "Showing results "+(start+1)+"-"+(start+count+1)+" of "+total; }
+				if ( omitted_results ) { return "Showing results "+(start+1)+"-"+(start+count)+" of "+total; }
 				return "Showing "+total+" result"+(total == 1?"":"s");
 			}
 		}

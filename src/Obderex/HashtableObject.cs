@@ -95,9 +95,8 @@ namespace Obderex
 		public double GetDouble(string key, double \u0064efault = 0.0)
 		{
 			if(properties.ContainsKey(key)){
-				// Parsing uses the current culture, so "1.5" may fail where the decimal separator
-				// is a comma.
-				return double.Parse(properties[key].ToString());
+				// Parsing uses the invariant culture, so "1.5" reads the same on every device.
+				return double.Parse(properties[key].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else{
 				return \u0064efault;
@@ -108,7 +107,7 @@ namespace Obderex
 		public float GetFloat(string key, float \u0064efault = 0.0f)
 		{
 			if(properties.ContainsKey(key)){
-				return float.Parse(properties[key].ToString(),System.Globalization.NumberStyles.Float);
+				return float.Parse(properties[key].ToString(),System.Globalization.NumberStyles.Float,System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else{
 				return \u0064efault;
@@ -153,7 +152,7 @@ namespace Obderex
 						list.Add(prop);
 					}
 					else{
-						UnexpectedTypeWarning("Hashtable", py.GetType().ToString(), key);
+						UnexpectedTypeWarning("Hashtable", py == null ? "null" : py.GetType().ToString(), key);
 					}
 				}
 				return list;

@@ -1,6 +1,8 @@
 using System.Collections;
+using System.Globalization;
 using Malt;
 using Obderex.NetUtils;
+using UnityEngine;
 using Xunit;
 using static StandIn;
 
@@ -58,6 +60,7 @@ public class MaltTests : IDisposable
 	{
 		SignIn();
 		Assert.Equal("1", Api.me.user_id);
+		Assert.True(Api.authenticated);
 
 		Api.Logout();
 		HttpError error = Run((ok, fail) => Api.AuthenticateUsingToken("unknown", ok, fail));
@@ -101,6 +104,9 @@ public class MaltTests : IDisposable
 		Assert.Equal("You must provide a username.", AccountInfo(" ", null, null));
 		Assert.Equal("You must provide a valid email address along with a password.", AccountInfo("Ann", null, "pw1"));
 		Assert.Equal("You must include a password with your email address.", AccountInfo("Ann", "ann@mail.example", null));
+		// Without callbacks, a refused or an unchanged name ends quietly.
+		Api.UpdateAccountInfo(" ");
+		Api.UpdateAccountInfo(Api.me.username);
 
 		Assert.Equal("ok", AccountInfo("Ann", "ann@mail.example", "pw1"));
 		Assert.Equal("ann@mail.example", Api.me.email);
@@ -188,6 +194,42 @@ public class MaltTests : IDisposable
 		Assert.Null(Run((ok, fail) => Api.Post("notifications", new NotificationCreateRequest("1", "3", "Hi", "Your move"), ok, fail)));
 		Assert.Null(Run((ok, fail) => Api.Put("seats", "11", new SeatUpdateRequest { data = "{}" }, ok, fail)));
 		Assert.Equal("{}", Get<Game>("games", "1").seats[0].data);
+	}
+
+	[Fact]
+	public void CallsWithoutCallbacks_AndMessagesWhoseListenersWereRemoved_EndQuietly()
+	{
+		SignIn();
+		Action<NotificationData> heard = d => { };
+		MaltNativeAdapter.Listener native = d => { };
+		string log = Play.Logged(() =>
+		{
+			Api.Call("users/me", "GET", (Hashtable)null);
+			Api.Call("games/999", "GET", (Hashtable)null);
+			EngineHost.RunSeconds(0.5f);
+
+			MaltPlugins.Notifications.Subscribe(heard);
+			MaltPlugins.Notifications.Unsubscribe(heard);
+			EngineHost.UnitySendMessage("MaltNativeAdapter", "Message", "GcmReceivedMessage:{\"g\":\"1\",\"u\":\"3\",\"t\":\"at\"}");
+			MaltNativeAdapter.AddListener("Removed", native);
+			MaltNativeAdapter.RemoveListener("Removed", native);
+			EngineHost.UnitySendMessage("MaltNativeAdapter", "Message", "Removed:data");
+		});
+		Assert.DoesNotContain("Exception", log);
+	}
+
+	[Fact]
+	public void Numbers_ReadTheSameUnderACommaCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			User user = new User(new Hashtable { { "x", "1.5" } });
+			Assert.Equal(1.5, user.GetDouble("x"));
+			Assert.Equal(1.5f, user.GetFloat("x"));
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]

@@ -30,7 +30,7 @@ namespace Obderex.NetUtils
 
 		private void ParseStatusLine(string status_line)
 		{
-			string[] parts = status_line.Split(' ');
+			string[] parts = status_line.Split(new char[] { ' ' }, 3);
 			version = parts[0];
 			
 			if(parts.Length >= 2){
@@ -38,8 +38,7 @@ namespace Obderex.NetUtils
 				int.TryParse(parts[1], out status_code);
 			}
 			if(parts.Length >= 3){
-				// Only the first word of the reason is kept, so "HTTP/1.1 404 Not Found" gives
-				// "Not".
+				// The whole reason phrase is kept, so "HTTP/1.1 404 Not Found" gives "Not Found".
 				reason = parts[2];
 			}
 		}
