@@ -74,7 +74,8 @@ public class Box : MonoBehaviour
 							renderer.material.SetColor("_Color", desiredColor);
 						}
 						
-						BoxMiUp.Instance.CurrentTurn().BoxCaptured(this, GameBox.initialLocalSetup == false);
+						if(BoxMiUp.Instance.CurrentTurn() != null)
+							BoxMiUp.Instance.CurrentTurn().BoxCaptured(this, GameBox.initialLocalSetup == false);
 						
 						if(multiStar != null && GameBox.initialLocalSetup == false)
 						{

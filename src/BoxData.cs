@@ -33,14 +33,13 @@ public class BoxData
 	}
 
 	/// <summary>
-	/// The turns parsed here are null when the game has no turns list, and SetupShapeFromData would
-	/// then fail on theTurns.Count.
+	/// A game with no turns list gets an empty list of turns, so SetupShapeFromData replays none.
 	/// </summary>
 	public BoxData( Malt.Game theGame )
 	{
 		List<MutiplierBox> tempItems = ParseJSONMultiplier( theGame );
 		List<Turn> tempTurns = ParsePlayedTurns( theGame );
-		theTurns = tempTurns;
+		theTurns = ( tempTurns != null ) ? tempTurns : new List<Turn>();
 		theMutiplierBoxes = tempItems;
 	}
 

@@ -31,7 +31,7 @@ public class GhostAnims : MonoBehaviour
 	{
 		if(Input.GetKeyUp(KeyCode.S))
 		{
-			Show((eFace)Random.Range(0, (int)eFace.Wink));
+			Show((eFace)Random.Range(0, (int)eFace.Wink + 1));
 		}
 		if(Input.GetKeyUp(KeyCode.H))
 		{

@@ -186,6 +186,7 @@ public class Shape : MonoBehaviour
 	void CountLines() // ONLY TO BE USED FOR EDITOR
 	{
 		List<Peg> usedPegs = new List<Peg>();
+		numLines = 0;
 			
 		//new loop to loop through each box and each line to determine how many lines on each shape
 		//start at pegs[0], and iterate though it's connectionPegs.

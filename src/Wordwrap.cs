@@ -24,6 +24,8 @@ public class Wordwrap
             {
                 lineLength = 0;
                 lineBreakIndex = charCount;
+                // A space before the line break can't take a break for this line.
+                lastDelim = charCount;
                 i = 0;
             }
             i = i + 1;
@@ -33,8 +35,8 @@ public class Wordwrap
             if (lineLength > maxSizeInWorldSpace)
             {
                 // A single character wider than the limit can't be wrapped, so the text is
-                // returned as built so far.
-                if (outString.Substring(lineBreakIndex, i).Length == 1)
+                // returned as built so far. The line break that starts a line isn't counted.
+                if (outString.Substring(lineBreakIndex, i).TrimStart('\n').Length == 1)
                 {
                     return outString;
                 }

@@ -97,6 +97,21 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
+	public void OpenGame_WithoutATurnsList_StartsOnTheWholeShape()
+	{
+		Start();
+		Tap(GameObject.Find("BnOK"));
+		FormGameHud.mActiveGame = Item("5").Game; // as listed, without its turns
+		string log = Play.Logged(() =>
+		{
+			FormMainMenu.mInstance.gameObject.SendMessage("PullDownTurnsDataSuccess", Item("5").Game.MaltGame, SendMessageOptions.RequireReceiver);
+			EngineHost.RunSeconds(2f);
+		});
+		Assert.DoesNotContain("Exception", log);
+		Assert.Contains("Lines 12", Texts());
+	}
+
+	[Fact]
 	public void Nudge_PostsTheNotificationAndSaysSo()
 	{
 		Start();
