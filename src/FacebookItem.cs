@@ -68,8 +68,9 @@ public class FacebookItem : MonoBehaviour
 	
 			SetPic(thePicWWW.texture);
 			
-			// Cache image
-			FacebookCache.AddPic(theUser.IDFacebook, thePicWWW.texture);
+			// Cache image, unless the download failed, so it is fetched again next time
+			if (thePicWWW.error == null)
+				FacebookCache.AddPic(theUser.IDFacebook, thePicWWW.texture);
 		}
 	}
 	
@@ -94,8 +95,9 @@ public class FacebookItem : MonoBehaviour
 
 			SetPic(thePicWWW.texture);
 			
-			// Cache image
-			FacebookCache.AddPic(theUser.requestid, thePicWWW.texture);
+			// Cache image, unless the download failed, so it is fetched again next time
+			if (thePicWWW.error == null)
+				FacebookCache.AddPic(theUser.requestid, thePicWWW.texture);
 		}
 	}
 	

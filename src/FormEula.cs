@@ -18,9 +18,8 @@ public class FormEula : MonoBehaviour {
 		
 		BoxCollider bc = eulaLabel.GetComponent<BoxCollider>();
 		bc.size = eulaLabel.renderer.bounds.size;
-		// Bounds are in world space, so subtracting the local position puts the collider's centre
-		// relative to the label.
-		bc.center = eulaLabel.renderer.bounds.center - eulaLabel.transform.localPosition;
+		// Bounds are in world space, so the centre is taken into the label's own space.
+		bc.center = eulaLabel.transform.InverseTransformPoint( eulaLabel.renderer.bounds.center );
 		
 		UITouch uit = eulaLabel.GetComponent<UITouch>();
 		uit.BoundPosMin.y = eulaLabel.transform.position.y;

@@ -410,7 +410,7 @@ public class FormMainMenu : MonoBehaviour
 						}
 					}
 
-					item.Setup(theFiles[theCurrentFilesLocal], i, theMyTurnCount);
+					item.Setup(theFiles[theCurrentFilesLocal], i, theCompletedCount);
 					++theCurrentFilesLocal;
 				}
 				
@@ -436,12 +436,13 @@ public class FormMainMenu : MonoBehaviour
         theCenter.y = (ListPivot.position.y + thePos.y)*0.5f - Scroller.transform.position.y;
         theCollider.center = theCenter;
 		
-		// Scroll range is the list height beyond LIST_SCROLL_MAX_OFFSET, floored just above zero.
-		// A 10-unit list scrolls 3.75, and a list shorter than 6.25 cannot scroll.
+		// Scroll range is the list height beyond LIST_SCROLL_MAX_OFFSET, 0.75 more while ads show,
+		// floored just above zero. Without ads, a 10-unit list scrolls 3.75, and a list shorter
+		// than 6.25 cannot scroll.
 		float theMaxPos = theSize.y - LIST_SCROLL_MAX_OFFSET;
         if (PlayerPrefs.GetInt("AdsDisabled", 0) == 0)
         {
-            Scroller.BoundPosMax.y += 0.75f;
+            theMaxPos += 0.75f;
         }
 		Scroller.BoundPosMax.y = Mathf.Max (theMaxPos, 0.0001f);
 		Scroller.Reset ();
@@ -929,8 +930,16 @@ public class FormMainMenu : MonoBehaviour
             {
                 mGamesCompleted.Remove(inGameItem.Game);
 				
+				// Complete local saves stay listed under the completed header too
+				int theLocalCompleted = 0;
+				foreach (string theFile in GameBox.GetLocalSaveFiles())
+				{
+					if (GameBox.IsLocalGameComplete(theFile))
+						++theLocalCompleted;
+				}
+				
                 // If completed, hide the header if necessary
-                if (mGamesCompleted.Count == 0)
+                if (mGamesCompleted.Count + theLocalCompleted == 0)
                 {
                     theScrollSize = GetHierarchySizeY(CompletedRoot) + LIST_PADDING_SECTION;
                     CompletedRoot.SetActive(false);
@@ -1114,6 +1123,11 @@ public class FormMainMenu : MonoBehaviour
         }
 
         mRefreshingGames = false;
+
+        // Sorted as the shown lists are, so the games are compared position by position
+        mRefreshMyTurn.Sort(delegate(GameNode n1, GameNode n2) { return n1.LastTurn.CompareTo(n2.LastTurn); });
+        mRefreshTheirTurn.Sort(delegate(GameNode n1, GameNode n2) { return -n1.LastTurn.CompareTo(n2.LastTurn); });
+        mRefreshCompleted.Sort(delegate(GameNode n1, GameNode n2) { return -n1.LastTurn.CompareTo(n2.LastTurn); });
 
         // Now compare !!!
         bool apply = false;

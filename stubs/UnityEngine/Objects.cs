@@ -373,7 +373,7 @@ namespace UnityEngine
 			Vector3 r = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
 			return m_Parent is null ? r : m_Parent.TransformPoint(r);
 		}
-		internal Vector3 InverseTransformPoint(Vector3 p)
+		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (!(m_Parent is null)) p = m_Parent.InverseTransformPoint(p);
 			p = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);

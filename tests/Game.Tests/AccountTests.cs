@@ -109,6 +109,19 @@ public class AccountTests : IDisposable
 	}
 
 	[Fact]
+	public void Eula_TheTouchAreaCoversTheTextWhereverTheFormStands()
+	{
+		UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Scene"));
+		GameObject form = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/FormEula"));
+		form.transform.position = new Vector3(4f, -2f, 0f);
+		EngineHost.Frame();
+		TextMesh label = FormEula.mInstance.eulaLabel;
+		Vector3 centre = label.transform.position + label.GetComponent<BoxCollider>().center;
+		Assert.Equal(label.renderer.bounds.center.x, centre.x, 3);
+		Assert.Equal(label.renderer.bounds.center.y, centre.y, 3);
+	}
+
+	[Fact]
 	public void AccountScreen_RefusesAPasswordWithoutEmail_RenamesOnTheServer_AndSignsOut()
 	{
 		Start("tester-token");

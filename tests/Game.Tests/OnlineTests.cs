@@ -145,6 +145,17 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
+	public void Delete_TheLastOnlineCompletedGame_KeepsTheHeaderOverACompletedLocalSave()
+	{
+		File.WriteAllText(Path.Combine(Application.persistentDataPath, GameBox.LOCAL_SAVE_FILE_PREFIX + "1.txt"), "{\"turns\":[],\"shape\":0,\"multipliers\":[],\"completed\":true}");
+		Start();
+		Tap(GameObject.Find("BnOK"));
+		Tap(Item("3").BnDeleteMobile);
+		Assert.True(FormMainMenu.mInstance.CompletedRoot.activeSelf);
+		Assert.Single(FormMainMenu.mInstance.CompletedRoot.GetComponentsInChildren<GameItem>());
+	}
+
+	[Fact]
 	public void PushMessage_RefreshesTheVisibleListAndForcesASyncOnTheNextShow()
 	{
 		Start();
@@ -171,8 +182,7 @@ public class OnlineTests : IDisposable
 	{
 		Start();
 		Tap(GameObject.Find("BnOK"));
-		Hashtable answer = (Hashtable)Get<ResourceList<Game>>("games", null, new GameListRequest(50, null, null, null, "INVITED,TAKEN")).properties.Clone();
-		FormMainMenu.mInstance.gameObject.SendMessage("CbMaltRefreshGamesList", new ResourceList<Game>(answer), SendMessageOptions.RequireReceiver);
+		Hashtable answer = Get<ResourceList<Game>>("games", null, new GameListRequest(50, null, null, null, "INVITED,TAKEN")).properties;
 		Assert.Equal("2", Item("1").ChatBadge.Text.text);
 
 		foreach (object game in (IList)answer["items"])
