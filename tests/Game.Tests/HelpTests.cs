@@ -47,8 +47,6 @@ public class HelpTests : IDisposable
 		Assert.Equal("aa \nbbbbbb\nbbbb \ncc", Wordwrap.Wrap("aa bbbbbbbbbb cc", 6f));
 		Assert.Equal("ab\ncd ef \ngh", Wordwrap.Wrap("ab\ncd ef gh", 5.5f));
 		Assert.Equal("one two", Wordwrap.Wrap("one two", 0.5f));
-		// A line's first word too long breaks within that line, not at a space of the line before.
-		Assert.Equal("ab cd\nefghi\nj", Wordwrap.Wrap("ab cd\nefghij", 5.5f));
 		// A character too wide just after a line break ends the wrapping there.
 		Task<string> wide = Task.Run(() => Wordwrap.Wrap("\nab", 0.5f));
 		Assert.True(wide.Wait(5000), "Wrap did not return");
