@@ -200,6 +200,7 @@ public class MaltTests : IDisposable
 	public void CallsWithoutCallbacks_AndMessagesWhoseListenersWereRemoved_EndQuietly()
 	{
 		SignIn();
+		new GameObject("Scene").AddComponent<TestLog>(); // as the game's scene holds one
 		Action<NotificationData> heard = d => { };
 		MaltNativeAdapter.Listener native = d => { };
 		string log = Play.Logged(() =>
