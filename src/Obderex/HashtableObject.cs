@@ -30,7 +30,7 @@ namespace Obderex
 		}
 
 		//GetBool
-		public bool GetBool(string key, bool \u0064efault = false)
+		public bool GetBool(string key, bool @default = false)
 		{
 			//return true if key exists and value !="0" or !="False"
 			//return false if key does exists and value == "0" or value == "False"
@@ -41,7 +41,7 @@ namespace Obderex
 				return ParseBool(properties[key].ToString());
 			}
 			else{
-				return \u0064efault;
+				return @default;
 			}
 		}
 
@@ -62,7 +62,7 @@ namespace Obderex
 		}
 
 		//GetInt
-		public int GetInt(string key, int \u0064efault = 0)
+		public int GetInt(string key, int @default = 0)
 		{
 			// Unlike GetString, a key holding null throws here rather than returning the default;
 			// non-numeric text throws FormatException.
@@ -70,7 +70,7 @@ namespace Obderex
 				return int.Parse(properties[key].ToString());
 			}
 			else{
-				return \u0064efault;
+				return @default;
 			}
 		}
 
@@ -80,48 +80,48 @@ namespace Obderex
 			return GetEnum<T>(key, default(T));
 		}
 
-		public T GetEnum<T>(string key, T \u0064efault)
+		public T GetEnum<T>(string key, T @default)
 		{
 			if(properties.ContainsKey(key)){
 				// Parsing ignores case; a name not in the enum throws.
 				return (T)Enum.Parse(typeof(T), properties[key].ToString(), true);
 			}
 			else{
-				return \u0064efault;
+				return @default;
 			}
 		}
 
 		//GetDouble
-		public double GetDouble(string key, double \u0064efault = 0.0)
+		public double GetDouble(string key, double @default = 0.0)
 		{
 			if(properties.ContainsKey(key)){
 				// Parsing uses the invariant culture, so "1.5" reads the same on every device.
 				return double.Parse(properties[key].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else{
-				return \u0064efault;
+				return @default;
 			}
 		}
 
 		//GetFloat
-		public float GetFloat(string key, float \u0064efault = 0.0f)
+		public float GetFloat(string key, float @default = 0.0f)
 		{
 			if(properties.ContainsKey(key)){
 				return float.Parse(properties[key].ToString(),System.Globalization.NumberStyles.Float,System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else{
-				return \u0064efault;
+				return @default;
 			}
 		}
 
 		//GetString
-		public string GetString(string key, string \u0064efault=null)
+		public string GetString(string key, string @default=null)
 		{
 			if(properties.ContainsKey(key) && properties[key] != null){
 				return properties[key].ToString();
 			}
 			else{
-				return \u0064efault;
+				return @default;
 			}
 		}
 
@@ -168,12 +168,12 @@ namespace Obderex
 			return GetHashtableObject<T>(key, null);
 		}
 
-		public T GetHashtableObject<T>(string key, T \u0064efault) where T : HashtableObject
+		public T GetHashtableObject<T>(string key, T @default) where T : HashtableObject
 		{
 			if(properties.ContainsKey(key)){
 				var obj = properties[key];
 				if(obj == null){
-					return \u0064efault;
+					return @default;
 				}
 				// A value of the wrong type logs a warning and falls through to the default.
 				if(obj is Hashtable || obj is Dictionary<string,System.Object>){
@@ -183,7 +183,7 @@ namespace Obderex
 					UnexpectedTypeWarning("Hashtable", obj.GetType().ToString(), key);
 				}
 			}
-			return \u0064efault;
+			return @default;
 		}
 
 
