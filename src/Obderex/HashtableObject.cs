@@ -143,16 +143,16 @@ namespace Obderex
 				}
 
 				List<T> list = new List<T>();
-				foreach(var py in _arr){
+				foreach(var entry in _arr){
 					// Entries that are not tables are skipped with a warning, so the result can be
 					// shorter than the source list.
-					if(py is Hashtable || py is Dictionary<string,System.Object>){
+					if(entry is Hashtable || entry is Dictionary<string,System.Object>){
 						// T needs a public constructor taking one object, or this throws.
-						T prop = Activator.CreateInstance(typeof(T), new object[]{py}) as T;
+						T prop = Activator.CreateInstance(typeof(T), new object[]{entry}) as T;
 						list.Add(prop);
 					}
 					else{
-						UnexpectedTypeWarning("Hashtable", py == null ? "null" : py.GetType().ToString(), key);
+						UnexpectedTypeWarning("Hashtable", entry == null ? "null" : entry.GetType().ToString(), key);
 					}
 				}
 				return list;
