@@ -70,26 +70,26 @@ namespace Malt
 		{
 			// Starts true and becomes false when either the last turn time or the chat total
 			// differs. The result is true only when both match.
-			bool isDifferent = true;
-			if(isDifferent)
+			bool isSame = true;
+			if(isSame)
 			{
 				// Compares both the value and its presence, so a missing last turn never matches a
 				// set one, even a set one equal to the default.
 				if(last_turn.GetValueOrDefault() != inOtherGame.last_turn.GetValueOrDefault() || last_turn.HasValue != inOtherGame.last_turn.HasValue)
 				{
-					isDifferent = false;
+					isSame = false;
 				}
 			}
-			if(isDifferent)	//Not sure if chat_messages.total is needed, but doesn't hurt to check
+			if(isSame)	//Not sure if chat_messages.total is needed, but doesn't hurt to check
 			{
 				// This step is reached only when the last turns match. Both games must then carry
 				// chat_messages with paging.
 				if(this.chat_messages.paging.total != inOtherGame.chat_messages.paging.total)
 				{
-					isDifferent = false;
+					isSame = false;
 				}
 			}
-			return isDifferent;
+			return isSame;
 		}
 	}
 }
