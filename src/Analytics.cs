@@ -146,8 +146,8 @@ public class Analytics : UnityEngine.MonoBehaviour
     
     void Tick()
     {
-        foreach(TimedEvent id in mTimedEvents)
-            id.Tick();
+        foreach(TimedEvent timedEvent in mTimedEvents)
+            timedEvent.Tick();
     }
     
     private static string GetUniqueID()

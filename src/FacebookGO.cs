@@ -4,7 +4,7 @@ using System.Collections;
 public class FacebookGO : MonoBehaviour
 {
     public delegate void GotFBMessages(string sMessageString);
-    static event GotFBMessages ic;
+    static event GotFBMessages mGotFBMessages;
     /// <summary>
     /// Custom accessors lock on the type so subscribing and unsubscribing from several threads
     /// cannot lose a handler.
@@ -15,14 +15,14 @@ public class FacebookGO : MonoBehaviour
         {
             lock (typeof(FacebookGO))
             {
-                ic += value;
+                mGotFBMessages += value;
             }
         }
         remove
         {
             lock (typeof(FacebookGO))
             {
-                ic -= value;
+                mGotFBMessages -= value;
             }
         }
     }
@@ -42,17 +42,17 @@ public class FacebookGO : MonoBehaviour
     /// </summary>
     public void OnFacebookRequestReceived(string message)
     {
-        if (ic != null)
+        if (mGotFBMessages != null)
         {
-            ic(message);
+            mGotFBMessages(message);
         }
     }
 
     public void FBCallback_Request(string message)
     {
-        if (ic != null)
+        if (mGotFBMessages != null)
         {
-            ic(message);
+            mGotFBMessages(message);
         }
     }
     public void FBCallback_AuthFail(string message)
@@ -73,14 +73,14 @@ public class FacebookGO : MonoBehaviour
 
     public void GetFBPageData(string sUserName, GotFBMessages theResultCallback)
     {
-        StartCoroutine(IEGetUserTwitterFeed(sUserName, theResultCallback));
+        StartCoroutine(IEGetFBPageData(sUserName, theResultCallback));
     }
 
     /// <summary>
-    /// Despite the name, this fetches the public Graph API data for the given name and hands the
-    /// raw response text to the callback.
+    /// Fetches the public Graph API data for the given name and hands the raw response text to the
+    /// callback.
     /// </summary>
-    IEnumerator IEGetUserTwitterFeed(string sUserName, GotFBMessages theResultCallback)
+    IEnumerator IEGetFBPageData(string sUserName, GotFBMessages theResultCallback)
     {
         WWW theFBPageData = new WWW("https://graph.facebook.com/" + sUserName);
         yield return theFBPageData;
