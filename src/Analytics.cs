@@ -152,8 +152,6 @@ public class Analytics : UnityEngine.MonoBehaviour
     
     private static string GetUniqueID()
     {
-        string id = string.Empty;
-        id = UnityEngine.SystemInfo.deviceUniqueIdentifier;
-        return id;
+        return UnityEngine.SystemInfo.deviceUniqueIdentifier;
     }
 }

@@ -500,8 +500,7 @@ public class FormMainMenu : MonoBehaviour
 			if (mGamesItems[i].Game == null || skip.Contains (mGamesItems[i].Game.MaltGame.game_id))
 				continue;
 			
-			string theFacebookID = string.Empty;
-            theFacebookID = FormGameHud.GetOpponentFacebookID(mGamesItems[i].Game.MaltGame);
+			string theFacebookID = FormGameHud.GetOpponentFacebookID(mGamesItems[i].Game.MaltGame);
 			if (theFacebookID.Length > 0)
 			{
 				

@@ -68,14 +68,12 @@ public class ScreenHelper : MonoBehaviour
             return Main;
         }
 
-        CameraInfo testInfo = new CameraInfo(camera);
-        return testInfo;
+        return new CameraInfo(camera);
     }
 
     public CameraInfo GetScreenValues3D(Camera camera, float distanceInZ)
     {
-        CameraInfo testInfo = new CameraInfo(camera, distanceInZ);
-        return testInfo;
+        return new CameraInfo(camera, distanceInZ);
     }
 
     public void SetScreenOrientation(eScreenOrientType eOrientType)
