@@ -56,7 +56,7 @@ public class Analytics : UnityEngine.MonoBehaviour
             MixPanel.People.SetProperty("unity_version", UnityEngine.Application.unityVersion);
             MixPanel.Base.Flush();
 
-            MixPanel.People.AddPushDeviceToken("YOUR_GCM_SENDER_ID");
+            MixPanel.People.AddPushDeviceToken(Config.GCM_SENDER_ID);
         }
 
         // The last instance to start takes over the Tick timer for all timed events.

@@ -713,7 +713,7 @@ public class FormMainMenu : MonoBehaviour
             theRankRequest.method = HttpRequest.HttpMethod.GET;
             theRankRequest.data.Add("IDuser", MaltApi.Instance.me.user_id);
             // The app ID is sent with the user ID so the server returns rankings for this game.
-            theRankRequest.data.Add("IDapp", 3);
+            theRankRequest.data.Add("IDapp", UserData.ID_APP);
 
             theRankRequest.Send(CbMaltFacebookRank, CbMaltRankedUserError);
         }
@@ -809,7 +809,7 @@ public class FormMainMenu : MonoBehaviour
     }
     private void GuiHelp ()
 	{
-		Analytics.TrackEvent ("TUTORIAL_MAINMENU", true, true, true);
+		Analytics.TrackEvent (Analytics.EVENT_TUTORIAL_MAINMENU, true, true, true);
         Hide ();
         FormSwipeTutorial.Show (6.0f);
 		Handheld.PlayFullScreenMovie (string.Empty, Color.black, FullScreenMovieControlMode.CancelOnInput);
@@ -986,7 +986,7 @@ public class FormMainMenu : MonoBehaviour
     {
         if (inGameItem)
         {
-			Analytics.TrackEvent ("NUDGE", true, true, true);
+			Analytics.TrackEvent (Analytics.EVENT_NUDGE, true, true, true);
 			FormPopupThinking.Show ("Nudging...");
 			
             Game theGame = inGameItem.Game.MaltGame;

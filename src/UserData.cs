@@ -6,7 +6,7 @@ using Malt;
 
 public class UserData
 {
-	const int ID_APP = 3;
+	public const int ID_APP = 3;
 	
     public UserData()
     {
